@@ -94,9 +94,11 @@ public static class helper
 
     public static void Quit()
     {
+        Application.Quit();
     }
 
     public static void Pause()
     {
+        Time.timeScale = Time.timeScale == 0 ? 1 : 0;
     }
 }
