@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float frameTime = 0.02f;
+        const float frameTime = 0.02f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
