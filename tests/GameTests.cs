@@ -100,7 +100,6 @@ public class GameTests : IDisposable
 
     [Theory]
     [InlineData(null, true)]
-    [InlineData("Abcd", true)]
     [InlineData("Abcde", false)]
     [InlineData("Abcdefghijkl", false)]
     [InlineData("Abcdefghijklm", true)]

@@ -128,8 +128,6 @@ namespace UnityEngine
 
         internal void Step()
         {
-            if (done) return;
-
             if (Engine.IsGone(owner.gameObject) || !routine.MoveNext())
             {
                 done = true;
