@@ -833,8 +833,20 @@ public class GameController : MonoBehaviour
             bf.Binder = new SaveDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/settings.dat", FileMode.Open);
 
-            PlayerData data = (PlayerData)bf.Deserialize(file);
-            file.Close();
+            PlayerData data;
+            try
+            {
+                data = (PlayerData)bf.Deserialize(file);
+            }
+            catch (SerializationException e)
+            {
+                Debug.Log("Save data not loaded: " + e.Message);
+                return;
+            }
+            finally
+            {
+                file.Close();
+            }
 
             Setup(data);
             Debug.Log("GA: " + goalAgainst);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Events;
@@ -246,16 +245,20 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void ASaveHoldingAnOutsideTypeIsRefused()
+    public void ASaveHoldingAnOutsideTypeIsRefusedAndTheGameStartsAfresh()
     {
         StartGame();
+        StartTournment(brazil);
 
         using (FileStream file = File.Create(Path.Combine(dataPath, "settings.dat")))
         {
             new BinaryFormatter().Serialize(file, new Version(1, 0));
         }
 
-        Assert.Throws<SerializationException>(() => Game.Load());
+        StartGame();
+
+        Assert.Equal("Menu", Engine.scene);
+        Assert.Equal(0, Game.playerPhase);
     }
 
     [Fact]
