@@ -22,11 +22,11 @@ if (words.Count == 0)
 Scenes.Register();
 Engine.LoadFirstScene("Start");
 
-Team team = Teams.body.GetTeam(words[0]);
+Team team = Teams.instance.GetTeam(words[0]);
 
 if (team == null)
 {
-    System.Console.WriteLine("No team is named " + words[0] + ". The teams: " + string.Join(", ", Teams.body.Teamss.Select(t => t.name)));
+    System.Console.WriteLine("No team is named " + words[0] + ". The teams: " + string.Join(", ", Teams.instance.Teamss.Select(t => t.name)));
     return 1;
 }
 
@@ -38,11 +38,11 @@ if (UnlockAnimation.instance.settingsPanel.activeSelf) System.Console.WriteLine(
 
 GameController game = GameController.instance;
 
-UnityEngine.Object.FindObjectOfType<SelectTeam>().Select(Teams.body.Teamss.IndexOf(team));
+UnityEngine.Object.FindObjectOfType<SelectTeam>().Select(Teams.instance.Teamss.IndexOf(team));
 game.StartTournment();
 Engine.Run(60, () => Engine.scene == "Match" && !Transition.instance.gameObject.activeSelf);
 
-System.Console.WriteLine("== " + Engine.scene + ": " + Teams.body.Teamss[game.playingTeam].name + ", phase " + game.playerPhase);
+System.Console.WriteLine("== " + Engine.scene + ": " + Teams.instance.Teamss[game.playingTeam].name + ", phase " + game.playerPhase);
 ShowScreen(game.GetPlayingTeam()?.name);
 
 foreach (string result in words.Skip(1))

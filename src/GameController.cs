@@ -101,7 +101,7 @@ public class GameController : MonoBehaviour
     public void Start()
     {
         StartCoroutine("LoadingRoutine");
-        Teams.body.LoadTeams();
+        Teams.instance.LoadTeams();
     }
 
     void SetupShoes()
@@ -163,13 +163,13 @@ public class GameController : MonoBehaviour
             results[i] = new MatchResults();
         }
 
-        if (!awake) Teams.body.LoadTeams();
+        if (!awake) Teams.instance.LoadTeams();
     }
 
     public Team GetPlayingTeam()
     {
-        Team playingTeamT = Teams.body.Teamss[playingTeam];
-        List<Team> opponents = Teams.body.GetTeamsInGroup(playingTeamT);
+        Team playingTeamT = Teams.instance.Teamss[playingTeam];
+        List<Team> opponents = Teams.instance.GetTeamsInGroup(playingTeamT);
 
         opponents.Remove(playingTeamT);
 
@@ -213,10 +213,10 @@ public class GameController : MonoBehaviour
 
             if(list1.Contains(pId))
             {
-                return Teams.body.Teamss[phase[(pId + 1)]];
+                return Teams.instance.Teamss[phase[(pId + 1)]];
             }
 
-            return Teams.body.Teamss[phase[(pId - 1)]];
+            return Teams.instance.Teamss[phase[(pId - 1)]];
         }
 
         return null;
@@ -238,7 +238,7 @@ public class GameController : MonoBehaviour
             Team playerTeam = GetPlayingTeam();
 
             int playerTeamsId = playingTeam;
-            int oppTeamId = Teams.body.Teamss.IndexOf(playerTeam);
+            int oppTeamId = Teams.instance.Teamss.IndexOf(playerTeam);
 
             if (playerResult == 2)
             {
@@ -302,7 +302,7 @@ public class GameController : MonoBehaviour
             playerPhase = 16;
 
             List<int> tmpPhase16 = new List<int>();
-            Teams teams = Teams.body;
+            Teams teams = Teams.instance;
 
             for (int i = 1; i < 9; i++)
             {
@@ -340,9 +340,9 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                Team winnerTeam = GetMatchResult(Teams.body.Teamss[phaseTeamsIds[i]], Teams.body.Teamss[phaseTeamsIds[(i + 1)]], false);
+                Team winnerTeam = GetMatchResult(Teams.instance.Teamss[phaseTeamsIds[i]], Teams.instance.Teamss[phaseTeamsIds[(i + 1)]], false);
 
-                phasesTeams.Add(Teams.body.Teamss.IndexOf(winnerTeam));
+                phasesTeams.Add(Teams.instance.Teamss.IndexOf(winnerTeam));
             }
         }
 
@@ -372,7 +372,7 @@ public class GameController : MonoBehaviour
     {
         yield return new WaitForSeconds(3f);
 
-        Teams.body.LoadTeams();
+        Teams.instance.LoadTeams();
         FindObjectOfType<MatchManager>().ToNextMatch(true);
         SetupGroupUi(true);
         Transition.instance.Close();
@@ -380,10 +380,10 @@ public class GameController : MonoBehaviour
 
     void GroupRound(int group)
     {
-        Team playingTeamT = Teams.body.Teamss[playingTeam];
+        Team playingTeamT = Teams.instance.Teamss[playingTeam];
         Team playerTeam = GetPlayingTeam();
 
-        List<Team> teamsListG = Teams.body.GetTeamsInGroup(group);
+        List<Team> teamsListG = Teams.instance.GetTeamsInGroup(group);
 
         if (group == playingTeamT.group)
         {
@@ -419,8 +419,8 @@ public class GameController : MonoBehaviour
     {
         Team winTeam = GetMatchResult(team1, team2);
 
-        int team1I = Teams.body.Teamss.IndexOf(team1);
-        int team2I = Teams.body.Teamss.IndexOf(team2);
+        int team1I = Teams.instance.Teamss.IndexOf(team1);
+        int team2I = Teams.instance.Teamss.IndexOf(team2);
 
         int team1M = 0;
         int team2M = 0;
@@ -479,7 +479,7 @@ public class GameController : MonoBehaviour
 
         if (groupUi != null)
         {
-            List<TeamWithResults> groupTeams = Teams.body.GetTeamsInGroupWithResults(Teams.body.Teamss[playingTeam].group);
+            List<TeamWithResults> groupTeams = Teams.instance.GetTeamsInGroupWithResults(Teams.instance.Teamss[playingTeam].group);
             groupUi.Setup(groupTeams, next);
         }
     }
@@ -499,7 +499,7 @@ public class GameController : MonoBehaviour
     IEnumerator LoadingRoutine()
     {
         Load();
-        Teams.body.LoadTeams();
+        Teams.instance.LoadTeams();
         CheckCurrentShoes();
 
         asyncLoadLevel = SceneManager.LoadSceneAsync(m_menuSceneName, LoadSceneMode.Single);
@@ -815,7 +815,7 @@ public class GameController : MonoBehaviour
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(Application.persistentDataPath + "/settings.dat");
 
-        results = Teams.body.TeamResults;
+        results = Teams.instance.TeamResults;
 
         PlayerData data = new PlayerData(false, allTimeGoals, winnerTeams, shoes, playingTeam, playerPhase, phase16,
                                         phase8, phase4, phase2, roundMatches, results, currentShoe, noads, goalAgainst, d_wins, d_loss, d_cups, d_matches, d_draw, d_favoriteTeam, playerID);
@@ -850,7 +850,7 @@ public class GameController : MonoBehaviour
 
             Setup(data);
             Debug.Log("GA: " + goalAgainst);
-            Teams.body.LoadTeams();
+            Teams.instance.LoadTeams();
         }
         else
         {

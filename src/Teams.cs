@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class Teams : MonoBehaviour
 {
-    public static Teams body;
+    public static Teams instance;
 
     public List<Team> Teamss;
 
@@ -14,7 +14,7 @@ public class Teams : MonoBehaviour
 
     private void Awake()
     {
-        if (body == null) body = this;
+        if (instance == null) instance = this;
 
         Teamss = new List<Team>()
         {

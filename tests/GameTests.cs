@@ -35,7 +35,7 @@ public class GameTests : IDisposable
     {
         Engine.Clear();
         GameController.instance = null;
-        Teams.body = null;
+        Teams.instance = null;
         SoundManager.instance = null;
         AdsManager.instance = null;
         NetworkController.instance = null;
@@ -77,7 +77,7 @@ public class GameTests : IDisposable
 
     static int Index(Team team)
     {
-        return Teams.body.Teamss.IndexOf(team);
+        return Teams.instance.Teamss.IndexOf(team);
     }
 
     [Fact]
@@ -133,8 +133,8 @@ public class GameTests : IDisposable
         StartGame();
         StartTournment(brazil);
 
-        List<Team> opponents = Teams.body.GetTeamsInGroup(Teams.body.Teamss[brazil]);
-        opponents.Remove(Teams.body.Teamss[brazil]);
+        List<Team> opponents = Teams.instance.GetTeamsInGroup(Teams.instance.Teamss[brazil]);
+        opponents.Remove(Teams.instance.Teamss[brazil]);
         List<Team> faced = new List<Team>();
 
         foreach (int result in new[] { 1, 2, 0 })
@@ -150,7 +150,7 @@ public class GameTests : IDisposable
 
         for (int group = 1; group < 9; group++)
         {
-            MatchResults[] results = Teams.body.GetTeamsInGroup(group).Select(t => Teams.body.TeamResults[Index(t)]).ToArray();
+            MatchResults[] results = Teams.instance.GetTeamsInGroup(group).Select(t => Teams.instance.TeamResults[Index(t)]).ToArray();
 
             Assert.All(results, r => Assert.Equal(3, r.results.Length));
             Assert.All(results, r => Assert.Equal(3 * r.results.Count(x => x == 1) + r.results.Count(x => x == 2), r.points));
@@ -170,7 +170,7 @@ public class GameTests : IDisposable
         int[] order = { 1, 2, 3, 4, 5, 6, 7, 8, 2, 1, 4, 3, 6, 5, 8, 7 };
         int[] expected = order.Select((group, i) =>
         {
-            List<TeamWithResults> table = Teams.body.GetTeamsInGroupWithResults(group);
+            List<TeamWithResults> table = Teams.instance.GetTeamsInGroupWithResults(group);
 
             Assert.Equal(table.OrderByDescending(t => t.results.points).ThenBy(t => Index(t.team)), table);
             return Index(table[i % 2].team);
@@ -239,7 +239,7 @@ public class GameTests : IDisposable
 
         Assert.Equal(322, Game.playerPhase);
         Assert.Equal(brazil, Game.playingTeam);
-        Assert.Equal(results, Teams.body.TeamResults[brazil].results);
+        Assert.Equal(results, Teams.instance.TeamResults[brazil].results);
         Assert.Equal(3, Game.shoes[3].matches);
         Assert.Equal(playerID, Game.PlayerID);
     }
@@ -296,7 +296,7 @@ public class GameTests : IDisposable
         Assert.Equal(0, Game.playerPhase);
         Assert.Equal(2, Game.playingTeam);
         Assert.Empty(Game.phase16);
-        Assert.All(Teams.body.TeamResults, r => Assert.Empty(r.results));
+        Assert.All(Teams.instance.TeamResults, r => Assert.Empty(r.results));
     }
 
     [Fact]
