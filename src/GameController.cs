@@ -231,31 +231,30 @@ public class GameController : MonoBehaviour
                 GroupRound(i);
             }
 
-            int playerPoints = 0;
-            int oppStandardPoints = 3;
+            int oppResult = 0;
+            int playerPoints = 3;
             int oppPoints = 0;
 
-            Team playerTeam = GetPlayingTeam();
+            Team opponent = GetPlayingTeam();
 
-            int playerTeamsId = playingTeam;
-            int oppTeamId = Teams.instance.Teamss.IndexOf(playerTeam);
+            int oppTeamId = Teams.instance.Teamss.IndexOf(opponent);
 
             if (playerResult == 2)
             {
-                playerPoints = 2;
-                oppStandardPoints = oppPoints = 1;
+                oppResult = 2;
+                playerPoints = oppPoints = 1;
             }
             else if (playerResult == 0)
             {
-                playerPoints = 1;
-                oppStandardPoints = 0;
+                oppResult = 1;
+                playerPoints = 0;
                 oppPoints = 3;
             }
 
-            results[playerTeamsId].results = helper.AddItemToArray(results[playerTeamsId].results, playerResult);
-            results[playerTeamsId].points += oppStandardPoints;
+            results[playingTeam].results = helper.AddItemToArray(results[playingTeam].results, playerResult);
+            results[playingTeam].points += playerPoints;
 
-            results[oppTeamId].results = helper.AddItemToArray(results[oppTeamId].results, playerPoints);
+            results[oppTeamId].results = helper.AddItemToArray(results[oppTeamId].results, oppResult);
             results[oppTeamId].points += oppPoints;
 
             playerPhase += 1;
@@ -381,14 +380,14 @@ public class GameController : MonoBehaviour
     void GroupRound(int group)
     {
         Team playingTeamT = Teams.instance.Teamss[playingTeam];
-        Team playerTeam = GetPlayingTeam();
+        Team opponent = GetPlayingTeam();
 
         List<Team> teamsListG = Teams.instance.GetTeamsInGroup(group);
 
         if (group == playingTeamT.group)
         {
             teamsListG.Remove(playingTeamT);
-            teamsListG.Remove(playerTeam);
+            teamsListG.Remove(opponent);
 
             if (playerPhase == 321 || playerPhase == 322 || playerPhase == 323)
             {
