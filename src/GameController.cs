@@ -209,14 +209,14 @@ public class GameController : MonoBehaviour
 
         if(pId != -1)
         {
-            List<int> list1 = new List<int>() { 0, 2, 4, 6, 8, 10, 12, 14 };
+            List<int> firstOfPairs = new List<int>() { 0, 2, 4, 6, 8, 10, 12, 14 };
 
-            if(list1.Contains(pId))
+            if(firstOfPairs.Contains(pId))
             {
-                return Teams.instance.Teamss[phase[(pId + 1)]];
+                return Teams.instance.Teamss[phase[pId + 1]];
             }
 
-            return Teams.instance.Teamss[phase[(pId - 1)]];
+            return Teams.instance.Teamss[phase[pId - 1]];
         }
 
         return null;
@@ -330,18 +330,18 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < phaseTeamsIds.Length; i += 2)
         {
-            if (playingTeam == phaseTeamsIds[i] || playingTeam == phaseTeamsIds[(i + 1)])
+            if (playingTeam == phaseTeamsIds[i] || playingTeam == phaseTeamsIds[i + 1])
             {
-                int oppTeam = (playingTeam == phaseTeamsIds[i] ? phaseTeamsIds[(i + 1)] : phaseTeamsIds[i]);
+                int oppTeam = playingTeam == phaseTeamsIds[i] ? phaseTeamsIds[i + 1] : phaseTeamsIds[i];
                 int winT = playerResult == 1 ? playingTeam : oppTeam;
 
                 phasesTeams.Add(winT);
             }
             else
             {
-                Team winnerTeam = GetMatchResult(Teams.instance.Teamss[phaseTeamsIds[i]], Teams.instance.Teamss[phaseTeamsIds[(i + 1)]], false);
+                Team winTeam = GetMatchResult(Teams.instance.Teamss[phaseTeamsIds[i]], Teams.instance.Teamss[phaseTeamsIds[i + 1]], false);
 
-                phasesTeams.Add(Teams.instance.Teamss.IndexOf(winnerTeam));
+                phasesTeams.Add(Teams.instance.Teamss.IndexOf(winTeam));
             }
         }
 
