@@ -952,7 +952,7 @@ class PlayerData
     }
 
     [OnDeserializing]
-    void SetCountryRegionDefault(StreamingContext sc)
+    void SetOptionalFieldDefaults(StreamingContext sc)
     {
         d_favoriteTeam = -1;
         playerID = "null";
