@@ -19,9 +19,7 @@ public class GroupPhaseNode : MonoBehaviour {
         teamName.text = teamWithPoints.team.name;
 
         MatchResults results = teamWithPoints.results;
-        string p = results != null ? results.points.ToString() : "0";
-
-        points.text = p;
+        points.text = results != null ? results.points.ToString() : "0";
 
         if (results != null && results.results.Length > 0)
         {
@@ -55,22 +53,22 @@ public class GroupPhaseNode : MonoBehaviour {
         }
     }
 
-    void ColorIcon(Image m, int i)
+    void ColorIcon(Image icon, int result)
     {
         //Red, Green, Blue
-        if(i == 0)
+        if(result == 0)
         {
-            m.color = new Color32(255, 71, 71, 255);
+            icon.color = new Color32(255, 71, 71, 255);
         }
 
-        if (i == 1)
+        if (result == 1)
         {
-            m.color = new Color32(54, 255, 81, 255);
+            icon.color = new Color32(54, 255, 81, 255);
         }
 
-        if (i == 2)
+        if (result == 2)
         {
-            m.color = new Color32(101, 215, 255, 255);
+            icon.color = new Color32(101, 215, 255, 255);
         }
     }
 }
