@@ -49,36 +49,36 @@ public static class helper
         return false;
     }
 
-    public static T[] AddItemToArray<T>(T[] str, T item)
+    public static T[] AddItemToArray<T>(T[] arr, T item)
     {
-        T[] array = str;
+        T[] array = arr;
 
-        str = new T[array.Length + 1];
+        arr = new T[array.Length + 1];
 
         for (int i = 0; i < array.Length; i++)
         {
-            str[i] = array[i];
+            arr[i] = array[i];
         }
 
-        str[str.Length - 1] = item;
+        arr[arr.Length - 1] = item;
 
-        return str;
+        return arr;
     }
 
-    public static int[] AddItemToArray(int[] str, int item)
+    public static int[] AddItemToArray(int[] arr, int item)
     {
-        int[] array = str;
+        int[] array = arr;
 
-        str = new int[array.Length + 1];
+        arr = new int[array.Length + 1];
 
         for (int i = 0; i < array.Length; i++)
         {
-            str[i] = array[i];
+            arr[i] = array[i];
         }
 
-        str[str.Length - 1] = item;
+        arr[arr.Length - 1] = item;
 
-        return str;
+        return arr;
     }
 
     public static void RemoveAt<T>(ref T[] arr, int index)
